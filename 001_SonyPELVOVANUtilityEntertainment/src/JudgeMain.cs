@@ -410,7 +410,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         /// </summary>
         /// <param name="strAppName"></param>
         /// <returns></returns>
-        private string GetXMLFileName(string strAppName)
+        public string GetXMLFileName(string strAppName)
         {
             string psPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             // The settings folder is created on first use, so reading the settings can create a

@@ -162,7 +162,8 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         }
 
         /// <summary>
-        /// bIsKeyExit is set only after the value was read. The key is opened read-only.
+        /// bIsKeyExit tells whether the key exists, whether or not the value does. The key is
+        /// opened read-only.
         /// </summary>
         private static string ReadFromRegistryLocal(string path, string name, ref bool bIsKeyExit)
         {
@@ -175,8 +176,8 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                 registry = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path, false);
                 if (registry != null)
                 {
-                    strFolder = registry.GetValue(name).ToString();
                     bIsKeyExit = true;
+                    strFolder = registry.GetValue(name).ToString();
                 }
             }
             catch (Exception e)
@@ -223,8 +224,8 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             ReturnValue nRet = ReturnValue.InvalidParameter;
 
             bool bExitKey = false;
-            // Each call resets bExitKey, so after the six reads it reflects only the "PV" read,
-            // and that decides whether the key is deleted.
+            // Each call resets bExitKey; after the six reads it tells whether the key exists, and
+            // that decides whether the key is deleted.
             string strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CM", ref bExitKey);
             // CM and PM go to the music list. CP, PP, CV and PV go to the photo list.
             if (strFolder != string.Empty)
@@ -592,7 +593,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         /// Appends to the given lists rather than replacing them. On any load failure it returns
         /// false before adding anything.
         /// </summary>
-        private static bool ReadXML(string path,
+        internal static bool ReadXML(string path,
             ref List<string> lsMusicFolder,
             ref List<string> lsPhotoFolder)
         {

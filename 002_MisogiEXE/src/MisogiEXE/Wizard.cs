@@ -177,9 +177,9 @@ namespace MisogiEXE
 
             string strRegPath = @"SOFTWARE\Sony Corporation\PELVOVAN Original Function Setting";
             Process p = new Process();
-            // The trailing space is harmless because Arguments is appended separately and starts
-            // with its own space.
-            p.StartInfo.FileName = "SettingWizardMain.exe ";
+            // Arguments is appended separately and starts with its own space, so the file name
+            // takes none.
+            p.StartInfo.FileName = "SettingWizardMain.exe";
 
             String appName = null;
             RegistryKey objSubKey;
