@@ -1,8 +1,10 @@
 # make       builds the three parts, the Setting API example and the stand-ins of stubs/ into out/
 # make test  builds everything, then runs the tests under an X display and a fresh Mono registry
 OUT := $(CURDIR)/out
-PROJECTS := 003_SonyPELVOVANUtilityEntertainment/src/SettingWizardMain.csproj 002_MisogiEXE/src/MisogiEXE/MisogiEXE.csproj \
-	002_MisogiEXE/src/Sony/PELVOVAN/Utility/Entertainment/SettingWizard/SettingWizard.csproj
+PROJECTS := 003_SonyPELVOVANUtilityEntertainment/src/SettingWizardMain.csproj \
+	002_MisogiEXE/src/MisogiEXE/MisogiEXE.csproj \
+	002_MisogiEXE/src/Sony/PELVOVAN/Utility/Entertainment/SettingWizard/SettingWizard.csproj \
+	002_MisogiEXE/src/SettingWizardExample/SettingWizardExample.csproj
 DOTNET := dotnet build -nologo -v q -clp:NoSummary
 
 .PHONY: all stubs test clean
