@@ -91,7 +91,6 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         /// </summary>
         public string UserName
         {
-            get { return m_strUserName; }
             set
             {
                 m_strUserName = value;

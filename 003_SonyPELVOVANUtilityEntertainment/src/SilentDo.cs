@@ -63,9 +63,11 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                 return;
             }
 
-            foreach (XmlNode node in new List<XmlNode>(System.Linq.Enumerable.Cast<XmlNode>(xmldoc.GetElementsByTagName(strElement))))
+            // The list follows the document, so it empties as its nodes are removed.
+            XmlNodeList xnl = xmldoc.GetElementsByTagName(strElement);
+            while (xnl.Count > 0)
             {
-                node.ParentNode.RemoveChild(node);
+                xnl[0].ParentNode.RemoveChild(xnl[0]);
             }
 
             XmlElement element = xmldoc.CreateElement(strElement);
