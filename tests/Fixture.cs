@@ -94,7 +94,7 @@ namespace Tests
             return folders;
         }
 
-        /// <summary>Runs a program of out/ under mono from out/ and answers its exit code.</summary>
+        /// <summary>Runs a program of out/ under mono from out/ and answers its exit code; one that hangs is killed.</summary>
         public static int Run(string exe, params string[] args)
         {
             string arguments = "\"" + Path.Combine(Out, exe) + "\"";
@@ -108,8 +108,13 @@ namespace Tests
             info.RedirectStandardOutput = true;
             using (Process p = Process.Start(info))
             {
-                p.StandardOutput.ReadToEnd();
-                Assert.True(p.WaitForExit(60000), exe + " did not end");
+                p.OutputDataReceived += delegate (object sender, DataReceivedEventArgs e) { };
+                p.BeginOutputReadLine();
+                if (!p.WaitForExit(60000))
+                {
+                    p.Kill();
+                    Assert.Fail(exe + " did not end");
+                }
                 return p.ExitCode;
             }
         }
@@ -130,6 +135,8 @@ namespace Tests
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
+            // A thread that hangs must not keep the test run alive.
+            thread.IsBackground = true;
             thread.Start();
             Assert.True(thread.Join(60000), "the UI thread did not end");
             if (error != null)

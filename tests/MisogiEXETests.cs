@@ -22,5 +22,14 @@ namespace Tests
             Assert.Equal(new[] { "/tmp/old-pictures" }, SettingsFolders("PhotoData", "PhotoFolder"));
             Assert.False(KeyExists(MARKER));
         }
+
+        [Fact]
+        public void WizardEndingWithoutAnswerGivesItsExitCode()
+        {
+            // A stored result of 0 ends the wizard at once with 0, and it posts nothing.
+            SetPhotoCapability();
+            SetValue(SETTING + @"\Result", "X", 0);
+            Assert.Equal(0, Run("MisogiEXE.exe", "-d8", "-aX"));
+        }
     }
 }

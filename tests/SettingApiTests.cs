@@ -29,5 +29,32 @@ namespace Tests
             OnUiThread(delegate () { answer = new SettingWizard().Setting("X", 8); });
             Assert.Equal(0, answer);
         }
+
+        [Fact]
+        public void WizardEndingWithoutAnswerGivesItsExitCode()
+        {
+            SetPhotoCapability();
+            SetValue(SETTING, "AppName", Out + @"/\SettingWizard.exe");
+            SetValue(SETTING + @"\Result", "X", 0);
+            int answer = -2;
+            OnUiThread(delegate () { answer = new SettingWizard().Setting("X", 8); });
+            Assert.Equal(0, answer);
+        }
+
+        [Fact]
+        public void WizardThatCannotStartAnswersFailure()
+        {
+            SetPhotoCapability();
+            SetValue(SETTING, "AppName", Path.Combine(Out, "missing") + @"/\SettingWizard.exe");
+            int answer = -2;
+            int answerVersion = -2;
+            OnUiThread(delegate ()
+            {
+                answer = new SettingWizard().Setting("X", 8);
+                answerVersion = new SettingWizard().Setting("-v");
+            });
+            Assert.Equal(-1, answer);
+            Assert.Equal(-1, answerVersion);
+        }
     }
 }

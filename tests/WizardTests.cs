@@ -175,6 +175,23 @@ namespace Tests
             Assert.True(WaitFor(delegate () { return File.Exists(SettingsFile); }));
             Assert.Equal(listPhoto, SettingsFolders("PhotoData", "PhotoFolder"));
             Assert.Equal(listMusic, SettingsFolders("MusicData", "MusicFolder"));
+
+            // A local application data folder whose path holds a space.
+            File.Delete(SettingsFile);
+            string data = Path.Combine(Path.GetTempPath(), "local data " + Guid.NewGuid());
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            try
+            {
+                Assert.Equal(0, Run("SettingWizardMain.exe", "-t"));
+                Assert.True(WaitFor(delegate () { return File.Exists(SettingsFile); }));
+                Assert.Equal(listPhoto, SettingsFolders("PhotoData", "PhotoFolder"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+                Directory.Delete(data, true);
+            }
         }
 
         [Fact]

@@ -368,7 +368,6 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                regKey = null;
             }
 
             if (regKey != null)

@@ -223,10 +223,9 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                 // The library is released only once closing is allowed, so a refused close leaves
                 // it available to the wizard that is still showing.
                 ReleaseVCM();
+                // A close the control did not start is a cancel; a refused close keeps the result.
+                RvCode = ReturnValue.VA_SETTING_CANCEL;
             }
-            // This runs on every close the control did not start, even when the wizard refused and
-            // the form stays open.
-            RvCode = ReturnValue.VA_SETTING_CANCEL;
             return;
         }
 

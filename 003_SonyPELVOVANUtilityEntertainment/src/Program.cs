@@ -163,13 +163,13 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
 
         /// <summary>
         /// bIsKeyExit tells whether the key exists, whether or not the value does. The key is
-        /// opened read-only.
+        /// opened read-only. An absent key or value reads as an empty string.
         /// </summary>
         private static string ReadFromRegistryLocal(string path, string name, ref bool bIsKeyExit)
         {
             bIsKeyExit = false;
-            Microsoft.Win32.RegistryKey registry;
-            string strFolder = null;
+            Microsoft.Win32.RegistryKey registry = null;
+            string strFolder = string.Empty;
 
             try
             {
@@ -183,7 +183,6 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                registry = null;
             }
             if (registry != null)
             {
@@ -361,9 +360,10 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                                 int show = WS_SHOWNORMAL;
                                 int accessDenied = 5;
 
-                                // Appended directly after "-z" with no space, so the relaunched
-                                // process reads the XML path as the rest of its -z argument.
-                                strArgs += GetFolderAndWriteXML();
+                                // Appended directly after "-z" with no space and quoted, so the
+                                // relaunched process reads the XML path, spaces and all, as the
+                                // rest of its -z argument.
+                                strArgs += "\"" + GetFolderAndWriteXML() + "\"";
 
                                 // ShellExecute returns 32 or less on failure. Only failure 5,
                                 // access denied, is reported to the caller, and it is reported
@@ -685,7 +685,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             {
                 if (process.Id != current.Id)
                 {
-                    if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName)
+                    if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName)
                     {
                         return process;
                     }

@@ -8,15 +8,11 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
     static class VNPDo
     {
         /// <summary>
-        /// Writes the folders that SetVNP read as the Music and Photo steps, leaving out the null
-        /// and empty entries it adds for absent values.
+        /// Writes the folders that SetVNP read as the Music and Photo steps.
         /// </summary>
         public static ReturnValue DoVNP(List<string> lsMusicFolder, List<string> lsPhotoFolder)
         {
-            List<string> lsMusic = lsMusicFolder.FindAll(delegate (string s) { return !string.IsNullOrEmpty(s); });
-            List<string> lsPhoto = lsPhotoFolder.FindAll(delegate (string s) { return !string.IsNullOrEmpty(s); });
-
-            if (SilentDo.WriteSteps(WizardType.MusicData | WizardType.PhotoData, lsMusic, lsPhoto))
+            if (SilentDo.WriteSteps(WizardType.MusicData | WizardType.PhotoData, lsMusicFolder, lsPhotoFolder))
             {
                 return ReturnValue.VA_SETTING_SUCCESS;
             }

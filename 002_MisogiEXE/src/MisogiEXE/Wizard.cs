@@ -87,6 +87,9 @@ namespace MisogiEXE
                         }
                     }
                 }
+            }
+            if ( objSubKey != null )
+            {
                 objSubKey.Close();
             }
         }
@@ -182,7 +185,7 @@ namespace MisogiEXE
             p.StartInfo.FileName = "SettingWizardMain.exe";
 
             String appName = null;
-            RegistryKey objSubKey;
+            RegistryKey objSubKey = null;
             // A missing key or AppName value is caught here, leaving the working directory
             // unchanged.
             try
@@ -195,7 +198,6 @@ namespace MisogiEXE
             catch ( Exception e )
             {
                 Console.WriteLine( e.ToString() );
-                objSubKey = null;
             }
             if ( objSubKey != null )
             {
@@ -221,15 +223,18 @@ namespace MisogiEXE
 
             p.Start();
             // The child process posts EXIT_CODE_NOTIFY to this form's handle, so messages must be
-            // pumped here; Sleep alone would never let WndProc see it, and the loop never ends if
-            // the message never arrives.
-            while ( waitFrm.bCanExit == false )
+            // pumped here; Sleep alone would never let WndProc see it. A child that ends without
+            // posting answers with its exit code.
+            bool bExited = false;
+            while ( waitFrm.bCanExit == false && !bExited )
             {
+                // Read before pumping, so a message posted just before the end is still seen.
+                bExited = p.HasExited;
                 System.Threading.Thread.Sleep( 50 );
                 Application.DoEvents();
             }
 
-            int iExitCode = waitFrm.iExitCode;
+            int iExitCode = waitFrm.bCanExit ? waitFrm.iExitCode : p.ExitCode;
             waitFrm.Close();
 
             WriteLog( "[StartExe] Leave" );

@@ -67,6 +67,9 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                         }
                     }
                 }
+            }
+            if (registrykey != null)
+            {
                 registrykey.Close();
             }
 
@@ -131,19 +134,19 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
 
             Process p = new Process();
 
-            // The wizard gets this window's handle after -h and must post EXIT_CODE_NOTIFY to it,
-            // with its exit code in wParam, to end the wait loop below.
+            // The wizard gets this window's handle after -h and posts EXIT_CODE_NOTIFY to it, with
+            // its answer in wParam, to end the wait loop below.
             String strArgument = " -h" + waitfrmwindow.Handle + " -a" + "\"" + strApplicationName + "\"" + " -d" + displayPage + " -f" + forcePage;
 
             string strPath = ReadFromRegistryLocal(strRegLocalMachine, "AppName");
 
-            strPath = strPath.Trim('\"');
-            // Drops the last 18 characters of the stored path to get the install folder, so the
-            // registry value must be at least 18 characters long once its quotes are trimmed.
-            string strPathVOFS = strPath.Substring(0, strPath.Length - 18);   //インストール時点のパス
-
             try
             {
+                strPath = strPath.Trim('\"');
+                // Drops the last 18 characters of the stored path to get the install folder, so the
+                // registry value must be at least 18 characters long once its quotes are trimmed.
+                string strPathVOFS = strPath.Substring(0, strPath.Length - 18);   //インストール時点のパス
+
                 p.StartInfo.FileName = strPathVOFS + @"\SettingWizardMain.exe";
                 p.StartInfo.WorkingDirectory = strPathVOFS;
                 p.StartInfo.Arguments = strArgument;
@@ -152,18 +155,30 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             catch (Exception e)
             {
                 e.ToString();
+                // A missing or short AppName value, or a wizard that cannot be started: no answer
+                // will come.
+                p.Dispose();
+                waitfrmwindow.Dispose();
+                return INVALID;
             }
             //終了コードが返るまで待つ
-            while (!waitfrmwindow.bCanExit)
+            bool bExited = false;
+            while (!waitfrmwindow.bCanExit && !bExited)
             {
+                // Read before pumping, so a message posted just before the end is still seen.
+                bExited = p.HasExited;
                 Thread.Sleep(50);
                 Application.DoEvents();
             }
+            // The code the wizard sent in the message; a wizard that ended without one answers
+            // with its exit code.
+            Int32 iExitCode = waitfrmwindow.bCanExit ? waitfrmwindow.iExitCode : p.ExitCode;
+            p.Dispose();
+            waitfrmwindow.Dispose();
 
             WriteLog("[StartDll] Leave");
 
-            // This is the code the wizard sent in the message, not the process exit code.
-            return waitfrmwindow.iExitCode;
+            return iExitCode;
         }
         /// <summary>
         /// 設定無しで起動する
@@ -173,6 +188,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         {
             const string KEY_NAME = "{082B9517-6324-4f67-B44F-4E06FF5F030B}";
             const string REG_FAMILY = "SOFTWARE";
+            const Int32 INVALID = -1;
 
             //vaofsidではなく、vaofs.exeが実行ファイルから起動された場合　削除する必要がある
             if (strApplicationName.ToLower().CompareTo("-v") == 0)
@@ -198,11 +214,11 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                 string strArgument = " -h" + waitfrmwindow.Handle + " -v";
                 string strPath = ReadFromRegistryLocal(strRegLocalMachine, "AppName");
 
-                strPath = strPath.Trim('\"');
-                string strPathVOFS = strPath.Substring(0, strPath.Length - 18);   //インストール時点のパス
-
                 try
                 {
+                    strPath = strPath.Trim('\"');
+                    string strPathVOFS = strPath.Substring(0, strPath.Length - 18);   //インストール時点のパス
+
                     p.StartInfo.FileName = strPathVOFS + @"\SettingWizardMain.exe";
                     p.StartInfo.WorkingDirectory = strPathVOFS;
                     p.StartInfo.Arguments = strArgument;
@@ -211,17 +227,25 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                 catch (Exception e)
                 {
                     e.ToString();
+                    p.Dispose();
+                    waitfrmwindow.Dispose();
+                    return INVALID;
                 }
                 //終了コードが返るまで待つ
-                while (!waitfrmwindow.bCanExit)
+                bool bExited = false;
+                while (!waitfrmwindow.bCanExit && !bExited)
                 {
+                    bExited = p.HasExited;
                     Thread.Sleep(50);
                     Application.DoEvents();
                 }
+                Int32 iExitCode = waitfrmwindow.bCanExit ? waitfrmwindow.iExitCode : p.ExitCode;
+                p.Dispose();
+                waitfrmwindow.Dispose();
 
                 WriteLog("[StartDll] Leave");
 
-                return waitfrmwindow.iExitCode;
+                return iExitCode;
             }
             else
             {
@@ -247,7 +271,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         {
             // Returns null if the key or value is missing, because the failing ToString call
             // leaves strValue unset. Callers that trim the result need a non-null value.
-            RegistryKey key;
+            RegistryKey key = null;
             string strValue = null;
 
             try
@@ -259,7 +283,6 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             {
 
                 Console.WriteLine(e.ToString());
-                key = null;
             }
 
             if (key != null)
@@ -461,7 +484,6 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             {
 
                 Console.WriteLine(e.ToString());
-                key = null;
             }
 
             if (key != null)
