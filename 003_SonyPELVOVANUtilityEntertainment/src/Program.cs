@@ -105,6 +105,9 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                         }
                     }
                 }
+            }
+            if (registry != null)
+            {
                 registry.Close();
             }
         }
