@@ -186,6 +186,7 @@ namespace Tests
                 Assert.Equal(0, Run("SettingWizardMain.exe", "-t"));
                 Assert.True(WaitFor(delegate () { return File.Exists(SettingsFile); }));
                 Assert.Equal(listPhoto, SettingsFolders("PhotoData", "PhotoFolder"));
+                Assert.True(WaitFor(delegate () { return !File.Exists(Path.Combine(data, "FolderPath.xml")); }));
             }
             finally
             {
