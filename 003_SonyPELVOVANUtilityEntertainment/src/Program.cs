@@ -34,7 +34,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         [DllImport("User32.dll")]
         private static extern bool SetForegroundWindow(IntPtr hWnd);
 
-        private const int WS_SHOWNORMAL = 1;
+        private const int SW_SHOWNORMAL = 1;
 
         /// <summary>
         /// Posted to the caller's window with a ReturnValue in wParam. 0x9999 lies in the WM_APP
@@ -122,11 +122,11 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             List<string> listP = new List<string>();
 
             JudgeMain judgeMain = new JudgeMain();
-            judgeMain.GetRegistryFolders(ref listM, ref listP);
+            judgeMain.GetRegistryFolders(ref listP, ref listM);
 
             string path = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)
                 + @"\FolderPath.xml";
-            judgeMain.WriteXML(path, listP, listM);
+            judgeMain.WriteXML(path, listM, listP);
 
             return path;
         }
@@ -165,12 +165,12 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         }
 
         /// <summary>
-        /// bIsKeyExit tells whether the key exists, whether or not the value does. The key is
+        /// bIsKeyExist tells whether the key exists, whether or not the value does. The key is
         /// opened read-only. An absent key or value reads as an empty string.
         /// </summary>
-        private static string ReadFromRegistryLocal(string path, string name, ref bool bIsKeyExit)
+        private static string ReadFromRegistryLocal(string path, string name, ref bool bIsKeyExist)
         {
-            bIsKeyExit = false;
+            bIsKeyExist = false;
             Microsoft.Win32.RegistryKey registry = null;
             string strFolder = string.Empty;
 
@@ -179,7 +179,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                 registry = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path, false);
                 if (registry != null)
                 {
-                    bIsKeyExit = true;
+                    bIsKeyExist = true;
                     strFolder = registry.GetValue(name).ToString();
                 }
             }
@@ -225,41 +225,41 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         {
             ReturnValue nRet = ReturnValue.InvalidParameter;
 
-            bool bExitKey = false;
-            // Each call resets bExitKey; after the six reads it tells whether the key exists, and
+            bool bKeyExist = false;
+            // Each call resets bKeyExist; after the six reads it tells whether the key exists, and
             // that decides whether the key is deleted.
-            string strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CM", ref bExitKey);
+            string strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CM", ref bKeyExist);
             // CM and PM go to the music list. CP, PP, CV and PV go to the photo list.
             if (strFolder != string.Empty)
             {
                 lsMusicFolder.Add(strFolder);
             }
 
-            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "PM", ref bExitKey);
+            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "PM", ref bKeyExist);
             if (strFolder != string.Empty)
             {
                 lsMusicFolder.Add(strFolder);
             }
 
-            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CP", ref bExitKey);
+            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CP", ref bKeyExist);
             if (strFolder != string.Empty)
             {
                 lsPhotoFolder.Add(strFolder);
             }
 
-            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "PP", ref bExitKey);
+            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "PP", ref bKeyExist);
             if (strFolder != string.Empty)
             {
                 lsPhotoFolder.Add(strFolder);
             }
 
-            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CV", ref bExitKey);
+            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "CV", ref bKeyExist);
             if (strFolder != string.Empty)
             {
                 lsPhotoFolder.Add(strFolder);
             }
 
-            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "PV", ref bExitKey);
+            strFolder = ReadFromRegistryLocal(@"SOFTWARE\{082B9517-6324-4f67-B44F-4E06FF5F030B}", "PV", ref bKeyExist);
             if (strFolder != string.Empty)
             {
                 lsPhotoFolder.Add(strFolder);
@@ -268,7 +268,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             nRet = VNPDo.DoVNP(lsMusicFolder, lsPhotoFolder);
             // The key is removed after DoVNP whatever it returned, so the earlier folders are
             // adopted only once.
-            if (bExitKey)
+            if (bKeyExist)
             {
                 DeleteRegistryKey("SOFTWARE", "{082B9517-6324-4f67-B44F-4E06FF5F030B}");
             }
@@ -321,14 +321,11 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                         break;
                 }
             }
-            JudgeMain judgeMain = new JudgeMain();
             ReturnValue retValue = ReturnValue.InvalidParameter;
             Mutex mutex = null;
             string AppName = null;
-            IntPtr handle = (IntPtr)0;
-            string sText = string.Empty;
+            IntPtr handle = IntPtr.Zero;
             FormSengokuMisogi form = null;
-            string strCultureName = string.Empty;
 
             try
             {
@@ -360,7 +357,6 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
 
                             try
                             {
-                                int show = WS_SHOWNORMAL;
                                 int accessDenied = 5;
 
                                 // Appended directly after "-z" with no space and quoted, so the
@@ -371,7 +367,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                                 // ShellExecute returns 32 or less on failure. Only failure 5,
                                 // access denied, is reported to the caller, and it is reported
                                 // with result 0.
-                                int ret32 = Program.ShellExecute(IntPtr.Zero, "open", "settingwizardsetup.exe ", strArgs, Application.StartupPath, show);
+                                int ret32 = Program.ShellExecute(IntPtr.Zero, "open", "settingwizardsetup.exe ", strArgs, Application.StartupPath, SW_SHOWNORMAL);
                                 if (ret32 == accessDenied)
                                 {
                                     Program.PostMessage(handle, SENGOKU_MISOGI_MESSAGE, (IntPtr)0, (IntPtr)0);
@@ -496,18 +492,18 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
                             
                             return 0;
                         case "-i":
-                            string featherPath = args[i].Substring(2);
+                            string strXMLPath = args[i].Substring(2);
                             List<string> listM = new List<string>();
                             List<string> listP = new List<string>();
                             // The read result is ignored and the file is deleted either way, so an
                             // unreadable file leaves both lists empty.
-                            ReadXML(featherPath, ref listM, ref listP);
+                            ReadXML(strXMLPath, ref listM, ref listP);
                             form.UserMusicFolder = listM;
                             form.UserPhotoFolder = listP;
 
-                            if (File.Exists(featherPath))
+                            if (File.Exists(strXMLPath))
                             {
-                                File.Delete(featherPath);
+                                File.Delete(strXMLPath);
                             }
                             break;
                         case "-x":
@@ -700,7 +696,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
 
         public static void HandleRunningInstance(Process instance)
         {
-            ShowWindowAsync(instance.MainWindowHandle, WS_SHOWNORMAL);
+            ShowWindowAsync(instance.MainWindowHandle, SW_SHOWNORMAL);
             SetForegroundWindow(instance.MainWindowHandle);
         }
     }
