@@ -47,10 +47,10 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             // 
             this.sengokuControl.AutoSize = true;
             this.sengokuControl.CurrentStep = 0;
-            this.sengokuControl.DisplaySteps = ((WizardType)(31));
+            this.sengokuControl.DisplaySteps = WizardType.ALL;
             this.sengokuControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.sengokuControl.Font = new System.Drawing.Font("Meiryo", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.sengokuControl.ForceSteps = ((WizardType)(0));
+            this.sengokuControl.ForceSteps = WizardType.NONE;
             this.sengokuControl.Location = new System.Drawing.Point(0, 0);
             this.sengokuControl.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.sengokuControl.MinimumSize = new System.Drawing.Size(700, 350);
