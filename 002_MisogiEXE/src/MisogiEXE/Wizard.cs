@@ -48,7 +48,7 @@ namespace MisogiEXE
                     string folder = System.Environment.GetFolderPath( Environment.SpecialFolder.LocalApplicationData );
                     // The file sits beside the local application data folder, not inside it,
                     // because no separator is added.
-                    string filename = folder + @"-Sony-PELVOVAN-Utiltiy-" + @exeName + ".log";
+                    string filename = folder + @"-Sony-PELVOVAN-Utiltiy-" + exeName + ".log";
                     if ( !System.IO.File.Exists( filename ) )
                     {
                         try
@@ -192,7 +192,7 @@ namespace MisogiEXE
             {
                 objSubKey = Registry.LocalMachine.OpenSubKey( strRegPath, false );
                 appName = objSubKey.GetValue( "AppName" ).ToString();
-                appName = appName.Trim( (Char)'"' );
+                appName = appName.Trim( '"' );
                 objSubKey.Close();
             }
             catch ( Exception e )
@@ -218,7 +218,7 @@ namespace MisogiEXE
                 p.StartInfo.Arguments += " ";
                 // Each original argument is quoted and forwarded so the wizard sees the same
                 // options.
-                p.StartInfo.Arguments += "\"" + args[i].ToString() + "\"";
+                p.StartInfo.Arguments += "\"" + args[i] + "\"";
             }
 
             p.Start();
