@@ -14,9 +14,9 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         /// </summary>
         private static void WriteLog(string logData)
         {
-            const string RegLogFileName = @"SOFTWARE\Sony Corporation\PELVOVAN Original Function Setting";
+            const string RegLogKeyPath = @"SOFTWARE\Sony Corporation\PELVOVAN Original Function Setting";
             RegistryKey registrykey = null;
-            registrykey = Registry.LocalMachine.OpenSubKey(RegLogFileName, false);
+            registrykey = Registry.LocalMachine.OpenSubKey(RegLogKeyPath, false);
             if (registrykey != null && registrykey.GetValue("RegistryLogger") != null)
             {
                 if (registrykey.GetValue("RegistryLogger").ToString().ToUpper() == "TRUE")
@@ -595,7 +595,7 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
         {
             switch (m.Msg)
             {
-                case (int)EXIT_CODE_NOTIFY:
+                case EXIT_CODE_NOTIFY:
                     // Only the low 32 bits of wParam are kept as the exit code.
                     iExitCode = m.WParam.ToInt32();
                     bCanExit = true;
