@@ -86,17 +86,17 @@ namespace Sony.PELVOVAN.Utility.Entertainment.SettingWizard
             {
                 bool isTvedPlugIn = false;
                 bool isGpdPlugIn = false;
-                int TvedPath = Convert.ToInt32(ReadFromRegistryLocal(AnalyzePath, "AlzMgrTVDStreamTVE"));
+                int TvedAnalyze = Convert.ToInt32(ReadFromRegistryLocal(AnalyzePath, "AlzMgrTVDStreamTVE"));
                 // A TV plug-in counts only when its analyze flag is at least 1 and its
                 // RecordedTVDigital value is not "0". A missing value reads as "0" and so turns
                 // the plug-in off.
-                if (TvedPath >= 1 && ReadFromRegistryLocal(RecordedTVDigitalPath, "CyberLink TVEnhance") != "0")
+                if (TvedAnalyze >= 1 && ReadFromRegistryLocal(RecordedTVDigitalPath, "CyberLink TVEnhance") != "0")
                 {
                     isTvedPlugIn = true;
                 }
 
-                int GpdPath = Convert.ToInt32(ReadFromRegistryLocal(AnalyzePath, "AlzMgrTVDStreamGPD"));
-                if (GpdPath >= 1 && ReadFromRegistryLocal(RecordedTVDigitalPath, "Giga Pocket Digital") != "0")
+                int GpdAnalyze = Convert.ToInt32(ReadFromRegistryLocal(AnalyzePath, "AlzMgrTVDStreamGPD"));
+                if (GpdAnalyze >= 1 && ReadFromRegistryLocal(RecordedTVDigitalPath, "Giga Pocket Digital") != "0")
                 {
                     isGpdPlugIn = true;
                 }
